@@ -94,6 +94,15 @@ public class AimController : MonoBehaviour {
 			GameController.GunDown = 0;
 			mActorAnimator.SetBool("isFire", false);
 		}
+
+		// While fire is held, the shot repeats at the weapon's delay.
+		if (mIsFire) {
+			mTimeToFire -= Time.deltaTime;
+			if (mTimeToFire <= 0f) {
+				mTimeToFire = mCurrentBullet.delay;
+				FireTrigger ();
+			}
+		}
 	}
 
 	public void Fire()

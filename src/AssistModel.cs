@@ -19,7 +19,7 @@ public class AssistModel : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (GameController.State == GameModel.GAME_READY)
+		if (GameController.State == GameController.GameState.StandBy)
 			return;
 
 		if (mTarget == null) {
@@ -63,10 +63,6 @@ public class AssistModel : MonoBehaviour {
 			Boss3Model boss1 = FindObjectOfType<Boss3Model> ();
 			Boss1Model boss2 = FindObjectOfType<Boss1Model> ();
 			Boss2Model boss3 = FindObjectOfType<Boss2Model> ();
-			// A boss target is dropped every frame, so the boss search runs again next frame and
-			// an enemy in range takes over.
-			if (mTarget == boss1.gameObject || mTarget == boss2.gameObject || mTarget == boss3.gameObject)
-				mTarget = null;
 			if (boss1.gameObject == mTarget && !boss1.isActive)
 				mTarget = null;
 			if (boss2.gameObject == mTarget && !boss2.isActive)

@@ -150,7 +150,7 @@ public class Boss1Model : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// In the ready state the boss is forced to walking, even though Update may still move it.
-		if (GameController.State == GameModel.GAME_READY)
+		if (GameController.State == GameController.GameState.StandBy)
 			mState = 0;
 
 		Vector3 dist = Vector3.zero;

@@ -49,7 +49,7 @@ public class CoverController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (mCtrlGame.GetCurrentScreen() != GameController.GameScreen.Title) return;
+        if (mCtrlGame.GetCurrentScreen() != GameController.GameScreen.Cover) return;
     }
 
     public void Init()

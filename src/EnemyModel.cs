@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 public class EnemyModel : MonoBehaviour 
 {
+	// The bosses' raw state numbers: walk, attack or wait, fall, rest.
+	public enum State { LIVE, SPECIAL, FALL, REST }
+
 	public bool isActive = false;
 	public bool isHungry = false;
     public bool isPlayDieSound = false;
@@ -101,7 +104,7 @@ public class EnemyModel : MonoBehaviour
     void Update()
     {
 		// State IF stage update  ...
-        if (this.isActive && GameController.State == GameController.StateEnum.IFSTAGE) {
+        if (this.isActive && GameController.State == GameController.GameState.IFSTAGE) {
             this.mTimeWalk += Time.deltaTime;
             // The walk direction changes about once per second while the intro stage is running.
             if (this.mTimeWalk > TIME_TO_CHANGE_DIR) {
@@ -265,7 +268,7 @@ public class EnemyModel : MonoBehaviour
     public void OnAnimeAttack()
     {
 		// Attack animation events during the intro stage do no damage.
-		if(GameController.State == GameController.StateEnum.IFSTAGE)
+		if(GameController.State == GameController.GameState.IFSTAGE)
 			return;
 
 		// Any target not tagged "meal" counts as a wall, and the damage goes to the controller
