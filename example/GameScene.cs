@@ -128,7 +128,7 @@ public static class GameScene
 		Assist("assist2", 3f, assistBullet);
 
 		var charger = Boss("boss1", -13.46f).AddComponent<Boss3Model>();
-		charger.life = 40;
+		charger.life = 30;
 		charger.score = 2000;
 		charger.fallLife = 8;
 		charger.damage = 20;
@@ -138,7 +138,7 @@ public static class GameScene
 
 		var wormBoss = Boss("boss2", -16f);
 		var wormModel = wormBoss.AddComponent<Boss1Model>();
-		wormModel.life = 40;
+		wormModel.life = 30;
 		wormModel.score = 2000;
 		wormModel.fallLifeMin = 8;
 		wormModel.fallLifeMax = 14;
@@ -158,7 +158,7 @@ public static class GameScene
 
 		var shooter = Boss("boss3", -19f);
 		var shooterModel = shooter.AddComponent<Boss2Model>();
-		shooterModel.life = 40;
+		shooterModel.life = 30;
 		shooterModel.score = 2000;
 		shooterModel.fallLifeMin = 8;
 		shooterModel.fallLifeMax = 14;
@@ -169,7 +169,7 @@ public static class GameScene
 		var bossBullet = Host.Prefab("bossbullet");
 		var bossBulletModel = bossBullet.AddComponent<BossBullet>();
 		bossBulletModel.speed = 2f;
-		bossBulletModel.damage = 20;
+		bossBulletModel.damage = 10;
 		bossBulletModel.bombObject = explosion;
 		bossBullet.AddComponent<Rigidbody2D>();
 		Circle(bossBullet, 0.25f, false);

@@ -35,8 +35,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One frame: Awake for new scene objects, Start before a script's first Update, Update, the
-		/// physics step and its contacts, the animators' clip events, visibility, then destruction.
+		/// One frame: Awake for new scene objects, Start before a script's first step, the physics step
+		/// and its contacts, Update, the animators' clip events, visibility, then destruction.
 		/// </summary>
 		public static void Step(float deltaTime)
 		{
@@ -53,11 +53,11 @@ namespace UnityEngine
 					Call(script, "Start", null);
 				}
 			}
+			Physics(deltaTime);
 			foreach (var script in Scripts())
 			{
 				if (script.enabled && script.mStarted) Call(script, "Update", null);
 			}
-			Physics(deltaTime);
 			foreach (var animator in Components<Animator>())
 			{
 				if (animator.enabled) animator.Advance(deltaTime);
