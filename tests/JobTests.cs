@@ -150,12 +150,17 @@ public class JobTests : Play
 		var zombie = Zombie(0, -2f, 0f);
 		Assert.True(WaitUntil(() => Count("sound sfx11") > 0, 1f));
 		UnityEngine.Object.Destroy(zombie.gameObject);
-		Find("boss1").GetComponent<Boss3Model>().Go();
+		var boss = Find("boss1");
+		boss.GetComponent<Boss3Model>().Go();
 		Wait(1f);
 		int shots = Count("sound sfx11") + Count("sound sfx12");
-		Wait(2f);
+		for (int i = 0; i < 120; i++)
+		{
+			Host.Step(FRAME);
+			Assert.Equal(boss, Get<GameObject>(Find("assist1").GetComponent<AssistModel>(), "mTarget"));
+		}
 		// Two assists, one shot each every 0.4 seconds.
-		Assert.True(Count("sound sfx11") + Count("sound sfx12") - shots >= 8);
+		Assert.Equal(10, Count("sound sfx11") + Count("sound sfx12") - shots);
 	}
 
 	[Fact]
