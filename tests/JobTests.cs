@@ -130,8 +130,6 @@ public class JobTests : Play
 	public void NukeWashesTheScreen()
 	{
 		StartRound();
-		Find("assist1").SetActive(false);
-		Find("assist2").SetActive(false);
 		var zombie = Zombie(0, 0f, 1f);
 		var boss = Find("boss1").GetComponent<Boss3Model>();
 		boss.Go();
@@ -146,7 +144,7 @@ public class JobTests : Play
 	[Fact]
 	public void AssistsFireAtANearZombieThenKeepFiringAtABoss()
 	{
-		StartRound();
+		StartRound(assists: true);
 		var zombie = Zombie(0, -2f, 0f);
 		Assert.True(WaitUntil(() => Count("sound sfx11") > 0, 1f));
 		UnityEngine.Object.Destroy(zombie.gameObject);
@@ -167,8 +165,6 @@ public class JobTests : Play
 	public void ChargingBossHitsTheWallAndDiesWithScore()
 	{
 		StartRound();
-		Find("assist1").SetActive(false);
-		Find("assist2").SetActive(false);
 		var boss = Find("boss1").GetComponent<Boss3Model>();
 		boss.Go();
 		Assert.True(WaitUntil(() => WallLife < 150, 20f));
@@ -185,8 +181,6 @@ public class JobTests : Play
 	public void WormBossSpawnsWormsFallsAndDies()
 	{
 		StartRound();
-		Find("assist1").SetActive(false);
-		Find("assist2").SetActive(false);
 		var boss = Find("boss2").GetComponent<Boss1Model>();
 		boss.Go();
 		Assert.True(WaitUntil(() => Host.ActiveObjects().Any(go => go.name == "worm(Clone)"), 10f));
@@ -199,8 +193,6 @@ public class JobTests : Play
 	public void ShootingBossMinionsAbsorbShotsAndItsBulletExplodesOnTheWall()
 	{
 		StartRound();
-		Find("assist1").SetActive(false);
-		Find("assist2").SetActive(false);
 		var boss = Find("boss3").GetComponent<Boss2Model>();
 		boss.Go();
 		Hit(Find("minion1"));

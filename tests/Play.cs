@@ -72,10 +72,15 @@ public abstract class Play : IDisposable
 		return Output.ToString().Split('\n').Count(l => l.TrimEnd('\r') == line);
 	}
 
-	/// <summary>A round set up; started by its first shot unless standBy; spawning off unless spawn.</summary>
-	protected static void StartRound(bool standBy = false, bool spawn = false, int mode = 0)
+	/// <summary>
+	/// A round set up; started by its first shot unless standBy; spawning and assists off unless
+	/// asked for.
+	/// </summary>
+	protected static void StartRound(bool standBy = false, bool spawn = false, int mode = 0, bool assists = false)
 	{
 		Game.enabled = spawn;
+		Find("assist1").SetActive(assists);
+		Find("assist2").SetActive(assists);
 		Tap("camera", "StartGame", mode);
 		if (!standBy) Tap("gun", "Shoot");
 		Host.Step(FRAME);
