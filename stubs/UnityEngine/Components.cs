@@ -60,10 +60,9 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
+	/// <summary>Nothing is drawn, so the line's looks go nowhere.</summary>
 	public class LineRenderer : Renderer
 	{
-		private readonly Vector3[] mPositions = new Vector3[2];
-
 		public void SetWidth(float start, float end)
 		{
 		}
@@ -74,12 +73,6 @@ namespace UnityEngine
 
 		public void SetPosition(int index, Vector3 position)
 		{
-			mPositions[index] = position;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return mPositions[index];
 		}
 	}
 
@@ -116,7 +109,6 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { mParameters[name] = value; }
 		public void SetFloat(string name, float value) { mParameters[name] = value; }
 		public void SetTrigger(string name) { mParameters[name] = 1f; }
-		public bool GetBool(string name) { return GetFloat(name) != 0f; }
 
 		public float GetFloat(string name)
 		{
