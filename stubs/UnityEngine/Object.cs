@@ -42,7 +42,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			Host.Destroy(obj as GameObject ?? ((Component)obj).gameObject);
+			Host.Destroy((GameObject)obj);
 		}
 
 		public static void DestroyObject(Object obj)
