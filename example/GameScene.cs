@@ -130,7 +130,7 @@ public static class GameScene
 		var charger = Boss("boss1", -13.46f).AddComponent<Boss3Model>();
 		charger.life = 30;
 		charger.score = 2000;
-		charger.fallLife = 8;
+		charger.fallLife = 16;
 		charger.damage = 20;
 		charger.spawn = Make("boss1spawn", 0f, 8f);
 		charger.targets = wallTargets;

@@ -164,7 +164,7 @@ public class JobTests : Play
 	[Fact]
 	public void ChargingBossHitsTheWallAndDiesWithScore()
 	{
-		StartRound();
+		StartRound(assists: true);
 		var boss = Find("boss1").GetComponent<Boss3Model>();
 		boss.Go();
 		Assert.True(WaitUntil(() => WallLife < 150, 20f));

@@ -95,7 +95,7 @@ public class RuleTests : Play
 
 		Assert.True(WaitUntil(() => Get<int>(boss, "mState") == 1, 10f));
 		Assert.True(WaitUntil(() => { Hit(boss.gameObject); return Get<int>(boss, "mState") == 4; }, 1f));
-		Assert.Equal(20 - 8, Get<int>(boss, "mLife"));
+		Assert.Equal(20 - boss.fallLife, Get<int>(boss, "mLife"));
 		Assert.Equal(150, WallLife);
 	}
 
