@@ -131,7 +131,7 @@ public static class GameScene
 		charger.life = 30;
 		charger.score = 2000;
 		charger.fallLife = 16;
-		charger.damage = 20;
+		charger.damage = 40;
 		charger.spawn = Make("boss1spawn", 0f, 8f);
 		charger.targets = wallTargets;
 		charger.walkTargets = walkTargets;

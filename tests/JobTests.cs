@@ -168,7 +168,7 @@ public class JobTests : Play
 		var boss = Find("boss1").GetComponent<Boss3Model>();
 		boss.Go();
 		Assert.True(WaitUntil(() => WallLife < 150, 20f));
-		Assert.Equal(130, WallLife);
+		Assert.Equal(150 - boss.damage, WallLife);
 		Assert.Equal(1, Count("sound sfx2"));
 		Assert.True(Find("camera").GetComponent<CameraShake>().shake > 0f);
 
