@@ -79,7 +79,8 @@ public class Boss1Model : MonoBehaviour {
 	}
 
 	public void OnNuke(int damage) {
-		if (!isActive) {
+		// A dying boss has fallen for good: a nuke neither knocks it down again nor scores it twice.
+		if (!isActive || mState == 3) {
 			return;
 		}
 

@@ -110,8 +110,8 @@ public class Boss2Model : MonoBehaviour
 
     public void OnNuke(int damage)
     {
-        // Inactive bosses ignore nukes. While active, a nuke forces a stagger from any state.
-        if (isActive == false) return;
+        // Inactive and dying bosses ignore nukes. Otherwise a nuke forces a stagger from any state.
+        if (isActive == false || mState == 3) return;
         OnDamage(damage);
 
         ChangeState((int)EnemyModel.State.FALL);
@@ -155,9 +155,11 @@ public class Boss2Model : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // While paused the boss holds still in its state, and goes on from there on resume.
         if (GameController.State == GameController.GameState.PAUSE)
         {
-            this.mState = 0;
+            mRigid.velocity = Vector2.zero;
+            return;
         }
 
         var t_distance = Vector3.zero;

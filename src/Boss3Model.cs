@@ -86,9 +86,11 @@ public class Boss3Model : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+        // While paused the boss holds still in its state, and goes on from there on resume.
         if (GameController.State == GameController.GameState.PAUSE)
         {
-            this.mState = 0;
+            mRigid.velocity = Vector2.zero;
+            return;
         }
 
         var t_distance = Vector3.zero;
@@ -273,11 +275,11 @@ public class Boss3Model : MonoBehaviour {
 
     public void OnNuke(int damage)
     {
-        // Damage applies even while inactive. The knockback only happens when the boss is not
-        // walking.
+        // Damage applies even while inactive. The knockback only happens when the boss is neither
+        // walking nor dying.
         OnDamage(damage);
 
-        if(mState != 0)
+        if(mState != 0 && mState != 5)
         { 
             ChangeState(4);
 

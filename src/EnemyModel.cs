@@ -234,9 +234,9 @@ public class EnemyModel : MonoBehaviour
 
 		// damage
 		this.life -= damage;
-		// Life is clamped at 0, and the collider is turned off below, so one death does not fire
-		// again from a later hit.
-		if (life <= 0)
+		// Life is clamped at 0, and a dying enemy is not killed again by a later hit, even one in
+		// the same physics step, before the collider is turned off below.
+		if (life <= 0 && !mIsDie)
 		{
             life = 0;
 			mAnimator.SetTrigger("isDie");
@@ -267,8 +267,9 @@ public class EnemyModel : MonoBehaviour
 
     public void OnAnimeAttack()
     {
-		// Attack animation events during the intro stage do no damage.
-		if(GameController.State == GameController.GameState.IFSTAGE)
+		// Attack animation events during the intro stage, or after another enemy has just finished
+		// this enemy's meal, do no damage.
+		if(GameController.State == GameController.GameState.IFSTAGE || mTarget == null)
 			return;
 
 		// Any target not tagged "meal" counts as a wall, and the damage goes to the controller

@@ -27,11 +27,12 @@ public class MealModel : MonoBehaviour {
 
 	/// <summary>
 	/// A meal survives at exactly zero life and is destroyed only once life goes below zero. Every
-	/// registered eater is told it finished, then the list is dropped.
+	/// registered eater is told it finished, then the list is dropped, so a later bite in the same
+	/// frame finds it eaten.
 	/// </summary>
 	public void EatMeal(int damage){
 		life -= damage ; 
-		if (life < 0){
+		if (life < 0 && mEaters != null){
 			Destroy(gameObject) ;
 			foreach(EnemyModel e in mEaters)
 			{

@@ -141,8 +141,8 @@ public class ResultController : MonoBehaviour {
 				}
 
 				// A touch skips the count-up and shows the final values from Data, which Init has
-				// already updated and saved.
-				if (Input.touchCount > 0){
+				// already updated and saved; on the tick the count-up ends there is nothing to skip.
+				else if (Input.touchCount > 0){
 					mState = 3 ;
 
 					txtGetCoins.text = string.Format(STR_FORMAT_COIN_PLUS , 0) ;
@@ -258,25 +258,21 @@ public class ResultController : MonoBehaviour {
 			mTimeCleared = Facebook.Unity.Utilities.TotalSeconds(day);
 
 			if (GameController.Data.gameMode == 0) {
-				// The stored clear time only ever rises, keeping the larger tick count.
-				if (GameController.Data.timeNormalCleared < diff) {
+				// The stored clear time keeps the fastest clear; 0 is no clear yet.
+				if (GameController.Data.timeNormalCleared == 0 || diff < GameController.Data.timeNormalCleared) {
 					GameController.Data.timeNormalCleared = diff;
 				}
 
 				mLBId = "LEADERBOARD_ID_NORMAL";
-				// This overrides the seconds value computed above, so the leaderboard receives raw
-				// ticks.
-				mTimeCleared = diff;
 				Social.localUser.Authenticate(ProcessAuthenticate);
 
 
 			} else if (GameController.Data.gameMode == 1) {
-				if (GameController.Data.timeBossCleared < diff) {
+				if (GameController.Data.timeBossCleared == 0 || diff < GameController.Data.timeBossCleared) {
 					GameController.Data.timeBossCleared = diff;
 				}
 				
 				mLBId = "LEADERBOARD_ID_BOSS";
-				mTimeCleared = diff;
 				Social.localUser.Authenticate(ProcessAuthenticate);
 			}
 

@@ -1,5 +1,6 @@
 // Stand-in for the Play Games sign-in and leaderboard service: sign-in always succeeds, each
-// leaderboard keeps the best score reported to it, and the leaderboard screen prints them.
+// leaderboard keeps the best score reported to it (the game's boards are clear times in seconds, so
+// the lowest), and the leaderboard screen prints them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -49,7 +50,7 @@ namespace GooglePlayGames
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
 			long best;
-			if (!mBest.TryGetValue(board, out best) || score > best) mBest[board] = score;
+			if (!mBest.TryGetValue(board, out best) || score < best) mBest[board] = score;
 			callback(true);
 		}
 

@@ -269,15 +269,20 @@ public class JobTests : Play
 	}
 
 	[Fact]
-	public void LeaderboardShowsTheClearedTimeAfterSignIn()
+	public void LeaderboardShowsTheFastestClearedTimeInSecondsAfterSignIn()
 	{
-		StartRound(mode: 1);
-		GameController.Data.timePlaying = 90f;
-		GameController.Data.nowCleared = true;
-		Game.ChangeScreen(GameController.GameScreen.Result);
+		foreach (var seconds in new[] { 90f, 60f, 75f })
+		{
+			StartRound(mode: 1);
+			GameController.Data.timePlaying = seconds;
+			GameController.Data.nowCleared = true;
+			Game.ChangeScreen(GameController.GameScreen.Result);
+			Tap("camera", "BackToMain");
+		}
 		Assert.Equal(1, Count("text clearedtime: CLEARED TIME: 00:01:30"));
+		Assert.Equal(TimeSpan.FromSeconds(60).Ticks, GameController.Data.timeBossCleared);
 		Tap("camera", "ShowLB");
-		Assert.Equal(1, Count("leaderboard LEADERBOARD_ID_BOSS: " + TimeSpan.FromSeconds(90).Ticks));
+		Assert.Equal(1, Count("leaderboard LEADERBOARD_ID_BOSS: 60"));
 	}
 
 	[Fact]

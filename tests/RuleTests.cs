@@ -100,6 +100,44 @@ public class RuleTests : Play
 	}
 
 	[Fact]
+	public void ANukeOnDyingBossesScoresThemNoSecondTime()
+	{
+		StartRound();
+		var charger = Find("boss1").GetComponent<Boss3Model>();
+		var worm = Find("boss2").GetComponent<Boss1Model>();
+		var shooter = Find("boss3").GetComponent<Boss2Model>();
+		charger.Go();
+		worm.Go();
+		shooter.Go();
+		Tap("nukebomb", "WashScreen");
+		Assert.True(WaitUntil(() => Score == 6000, 2f));
+		Tap("nukebomb", "WashScreen");
+		Assert.True(WaitUntil(() => !charger.isActive && !worm.isActive && !shooter.isActive, 5f));
+		Assert.Equal(6000, Score);
+		Assert.Equal(3, Count("sound sfx3"));
+	}
+
+	[Fact]
+	public void PausedBossesHoldStillAndGoOnWhenResumed()
+	{
+		StartRound();
+		var charger = Find("boss1").GetComponent<Boss3Model>();
+		var shooter = Find("boss3").GetComponent<Boss2Model>();
+		charger.Go();
+		shooter.Go();
+		Wait(0.5f);
+		GameController.State = GameController.GameState.PAUSE;
+		Host.Step(FRAME);
+		var at = (charger.transform.position, shooter.transform.position);
+		Wait(1f);
+		Assert.Equal(at, (charger.transform.position, shooter.transform.position));
+		Assert.DoesNotContain("error", Output.ToString());
+
+		GameController.State = GameController.GameState.Started;
+		Assert.True(WaitUntil(() => Get<int>(charger, "mState") == 0 && Get<int>(shooter, "mState") == 0, 10f));
+	}
+
+	[Fact]
 	public void ZombieStaggersWhenShotThenDiesWithScoreAndDropsABlinkingItem()
 	{
 		StartRound(standBy: true);
