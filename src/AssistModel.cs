@@ -40,19 +40,19 @@ public class AssistModel : MonoBehaviour {
 			}
 			if (mTarget == null) {
 				// search boss
-				Boss3Model boss1 = FindObjectOfType<Boss3Model> ();
-				if (boss1 != null && boss1.isActive) {
-					mTarget = boss1.gameObject;
+				Boss3Model boss3 = FindObjectOfType<Boss3Model> ();
+				if (boss3 != null && boss3.isActive) {
+					mTarget = boss3.gameObject;
 				} 
 				// Later checks overwrite earlier ones, so with several active bosses the last
 				// found wins.
-				Boss1Model boss2 = FindObjectOfType<Boss1Model> ();
+				Boss1Model boss1 = FindObjectOfType<Boss1Model> ();
+				if (boss1 != null && boss1.isActive) {
+					mTarget = boss1.gameObject;
+				} 
+				Boss2Model boss2 = FindObjectOfType<Boss2Model> ();
 				if (boss2 != null && boss2.isActive) {
 					mTarget = boss2.gameObject;
-				} 
-				Boss2Model boss3 = FindObjectOfType<Boss2Model> ();
-				if (boss3 != null && boss3.isActive) {
-					mTarget = boss3.gameObject;
 				}
 			}
 		} else {
@@ -60,14 +60,14 @@ public class AssistModel : MonoBehaviour {
 			transform.rotation = Quaternion.LookRotation(new Vector3 (0f, 0f, 1f), actorRotate);
 			mAnimator.SetBool ("isAttack", true);
 
-			Boss3Model boss1 = FindObjectOfType<Boss3Model> ();
-			Boss1Model boss2 = FindObjectOfType<Boss1Model> ();
-			Boss2Model boss3 = FindObjectOfType<Boss2Model> ();
+			Boss3Model boss3 = FindObjectOfType<Boss3Model> ();
+			Boss1Model boss1 = FindObjectOfType<Boss1Model> ();
+			Boss2Model boss2 = FindObjectOfType<Boss2Model> ();
+			if (boss3.gameObject == mTarget && !boss3.isActive)
+				mTarget = null;
 			if (boss1.gameObject == mTarget && !boss1.isActive)
 				mTarget = null;
 			if (boss2.gameObject == mTarget && !boss2.isActive)
-				mTarget = null;
-			if (boss3.gameObject == mTarget && !boss3.isActive)
 				mTarget = null;
 		}
 	}

@@ -30,19 +30,19 @@ public class BombNukeModel : MonoBehaviour {
 			}
 		}
 
-		Boss3Model boss1 = FindObjectOfType<Boss3Model> ();
-		if (boss1 != null) {
+		Boss3Model boss3 = FindObjectOfType<Boss3Model> ();
+		if (boss3 != null) {
 			// SendMessage is used so each boss type's own OnNuke decides what to do; inactive
 			// bosses return early there.
+			boss3.SendMessage ("OnNuke", NUKE_DAMAGE);
+		}
+		Boss1Model boss1 = FindObjectOfType<Boss1Model> ();
+		if (boss1 != null) {
 			boss1.SendMessage ("OnNuke", NUKE_DAMAGE);
 		}
-		Boss1Model boss2 = FindObjectOfType<Boss1Model> ();
+		Boss2Model boss2 = FindObjectOfType<Boss2Model> ();
 		if (boss2 != null) {
 			boss2.SendMessage ("OnNuke", NUKE_DAMAGE);
-		}
-		Boss2Model boss3 = FindObjectOfType<Boss2Model> ();
-		if (boss3 != null) {
-			boss3.SendMessage ("OnNuke", NUKE_DAMAGE);
 		}
 
 		mRenderer.enabled = false;

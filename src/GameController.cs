@@ -53,9 +53,9 @@ public class GameController : MonoBehaviour
 	/// How many bosses have come this round; the last of them is the one on the field.
 	/// </summary>
 	private int mBossCount;
-	private Boss3Model mBoss1;
-	private Boss1Model mBoss2;
-	private Boss2Model mBoss3;
+	private Boss3Model mBoss3;
+	private Boss1Model mBoss1;
+	private Boss2Model mBoss2;
 
 	// Use this for initialization
 	void Start () {
@@ -64,9 +64,9 @@ public class GameController : MonoBehaviour
 
 		CameraHelper.AdjustCameraForPortrait();
 
-		mBoss1 = FindObjectOfType<Boss3Model>();
-		mBoss2 = FindObjectOfType<Boss1Model>();
-		mBoss3 = FindObjectOfType<Boss2Model>();
+		mBoss3 = FindObjectOfType<Boss3Model>();
+		mBoss1 = FindObjectOfType<Boss1Model>();
+		mBoss2 = FindObjectOfType<Boss2Model>();
 
 		ChangeScreen(GameScreen.Cover);
 	}
@@ -120,26 +120,26 @@ public class GameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The bosses come one at a time: boss1 (Boss3Model), boss2 (Boss1Model), then boss3
-	/// (Boss2Model).
+	/// The bosses come one at a time: the charging Boss3Model, the worm Boss1Model, then the
+	/// shooting Boss2Model.
 	/// </summary>
 	private void NextBoss() {
 		mBossCount++;
 		if (mBossCount == 1) {
-			mBoss1.Go();
-		} else if (mBossCount == 2) {
-			mBoss2.Go();
-		} else {
 			mBoss3.Go();
+		} else if (mBossCount == 2) {
+			mBoss1.Go();
+		} else {
+			mBoss2.Go();
 		}
 	}
 
 	private bool IsBossActive(int number) {
 		if (number == 1)
-			return mBoss1.isActive;
+			return mBoss3.isActive;
 		if (number == 2)
-			return mBoss2.isActive;
-		return mBoss3.isActive;
+			return mBoss1.isActive;
+		return mBoss2.isActive;
 	}
 
 	public GameScreen GetCurrentScreen() {
@@ -188,12 +188,12 @@ public class GameController : MonoBehaviour
 	}
 
 	private void ResetBosses() {
+		if (mBoss3.isActive)
+			mBoss3.Reset();
 		if (mBoss1.isActive)
 			mBoss1.Reset();
 		if (mBoss2.isActive)
 			mBoss2.Reset();
-		if (mBoss3.isActive)
-			mBoss3.Reset();
 	}
 
 	public void ShootBullet() {
