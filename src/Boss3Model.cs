@@ -118,8 +118,7 @@ public class Boss3Model : MonoBehaviour {
                 if (transform.position.y <= BASE_LINE_Y)
                 {
                     ChangeState(0);
-                    // Same value as SPEED_WALK.
-                    mCurrentSpeed = 2;
+                    mCurrentSpeed = SPEED_WALK;
 
                     mRigid.velocity = Vector2.zero;
 
