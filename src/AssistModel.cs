@@ -56,8 +56,8 @@ public class AssistModel : MonoBehaviour {
 				}
 			}
 		} else {
-			var actorRotate = mTarget.transform.position - transform.position;
-			transform.rotation = Quaternion.LookRotation(new Vector3 (0f, 0f, 1f), actorRotate);
+			var toTarget = mTarget.transform.position - transform.position;
+			transform.rotation = Quaternion.LookRotation(new Vector3 (0f, 0f, 1f), toTarget);
 			mAnimator.SetBool ("isAttack", true);
 
 			Boss3Model boss3 = FindObjectOfType<Boss3Model> ();

@@ -126,8 +126,8 @@ public class Boss2Model : MonoBehaviour
     public void OnAttackEnd()
     {
         if (isActive == false) return;
-        var t_obj = Instantiate(bullet, bulletSpawn.position, Quaternion.identity) as GameObject;
-        t_obj.GetComponent<BossBullet>().isActive = true;
+        var t_bullet = Instantiate(bullet, bulletSpawn.position, Quaternion.identity) as GameObject;
+        t_bullet.GetComponent<BossBullet>().isActive = true;
 
         ChangeState(0);
         mCurrentSpeed = SPEED_WALK;

@@ -37,8 +37,8 @@ public class BossBullet : MonoBehaviour
     {
         if (coll.gameObject.tag == "wall")
         {
-            var t_obj = Instantiate(bombObject, transform.position, Quaternion.identity) as GameObject;
-            t_obj.GetComponent<BombModel>().Boom();
+            var t_bomb = Instantiate(bombObject, transform.position, Quaternion.identity) as GameObject;
+            t_bomb.GetComponent<BombModel>().Boom();
 
             mCtrl.SendMessage("OnWallDamage", damage);
             Destroy(this.gameObject);
@@ -54,13 +54,13 @@ public class BossBullet : MonoBehaviour
     {
         if(coll.gameObject.tag == "bullet")
         {
-            var t_bulletModel = coll.gameObject.GetComponent<ThrowModel>();
+            var t_throwModel = coll.gameObject.GetComponent<ThrowModel>();
             // Only a thrown object that carries a bomb detonates the boss shot. Anything else
             // tagged bullet is simply removed.
-            if(t_bulletModel != null && t_bulletModel.bombObject != null)
+            if(t_throwModel != null && t_throwModel.bombObject != null)
             {
-                var t_obj = Instantiate(bombObject, transform.position, Quaternion.identity) as GameObject;
-                t_obj.GetComponent<BombModel>().Boom();
+                var t_bomb = Instantiate(bombObject, transform.position, Quaternion.identity) as GameObject;
+                t_bomb.GetComponent<BombModel>().Boom();
                 Destroy(this.gameObject);
             }
 

@@ -39,8 +39,8 @@ public class BulletModel : MonoBehaviour
 
         if(bombObject != null)
         {
-            var t_obj = Instantiate(bombObject, transform.position, Quaternion.identity) as GameObject;
-            t_obj.GetComponent<BombModel>().Boom();            
+            var t_bomb = Instantiate(bombObject, transform.position, Quaternion.identity) as GameObject;
+            t_bomb.GetComponent<BombModel>().Boom();            
         }
     }
     // Update is called once per frame

@@ -315,9 +315,9 @@ public class EnemyModel : MonoBehaviour
 
             BombModel modelBomb = coll.GetComponent<BombModel>();
 
-            var targetStep = this.gameObject.transform.position - coll.transform.position;
-            var targetDir = new Vector2(targetStep.x, targetStep.y).normalized * modelBomb.bombForce * mRigid.mass;
-            this.mRigid.AddForce(targetDir);
+            var fromBomb = this.gameObject.transform.position - coll.transform.position;
+            var force = new Vector2(fromBomb.x, fromBomb.y).normalized * modelBomb.bombForce * mRigid.mass;
+            this.mRigid.AddForce(force);
 
             OnDamage(modelBomb.damage);
         }

@@ -180,8 +180,8 @@ public class PersistanceData : ScriptableObject
 		}
 
 		int numLevelUp = 0 ;
-		int exLevel = this.exp - exp ;
-		if (exLevel <= 0)
+		int expLeft = this.exp - exp ;
+		if (expLeft <= 0)
 		{
 			numLevelUp++; 
 			level ++ ;
@@ -190,10 +190,10 @@ public class PersistanceData : ScriptableObject
 				level = maxLevel ;
 			}
 			this.exp = mFameEXP[level] ;
-			this.exp += exLevel ;
+			this.exp += expLeft ;
 			while (this.exp < 0)
 			{
-				exLevel = this.exp ;
+				expLeft = this.exp ;
 				numLevelUp++; 
 				level ++ ;
 				if (level > maxLevel)
@@ -201,7 +201,7 @@ public class PersistanceData : ScriptableObject
 					level = maxLevel ;
 				}
 				this.exp = mFameEXP[level] ;
-				this.exp += exLevel ;
+				this.exp += expLeft ;
 			}
 		}else{
 			this.exp -= exp ;

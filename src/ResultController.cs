@@ -193,10 +193,10 @@ public class ResultController : MonoBehaviour {
 		}
 		// Level 0 counts as 1 so coins are not multiplied by zero. Example: score 1,240 gives 24
 		// coins per level.
-		int OwendLevel = GameController.Data.level ;
-		if (OwendLevel <= 0)
+		int ownedLevel = GameController.Data.level ;
+		if (ownedLevel <= 0)
 		{
-			OwendLevel = 1 ;
+			ownedLevel = 1 ;
 		}
 		
 		GameController.GunDown = 0 ;
@@ -205,7 +205,7 @@ public class ResultController : MonoBehaviour {
 		
 		mScore = score ;
 
-		mCoins = Mathf.FloorToInt(score/50.0f) * OwendLevel;
+		mCoins = Mathf.FloorToInt(score/50.0f) * ownedLevel;
 		if (GameController.Data.level == GameController.Data.maxLevel)
 		{
 			mEXP = 0 ;
