@@ -5,7 +5,7 @@ public class CameraHelper
 	//Call this when device orientation is portrait
 	public static void AdjustCameraForPortrait ()
 	{
-        var t_realRatio = (float)(Screen.width) / (float)(Screen.height);
+        var t_realRatio = (float)Screen.width / Screen.height;
         // Fixes the visible world width at 7.4 units. On 1080x1920 the ratio is 0.5625, the height
         // is 13.16 and the orthographic size is 6.58.
         var t_currentScreenHeight = 7.4f / t_realRatio;
@@ -22,7 +22,7 @@ public class CameraHelper
 
     public static void AdjustCameraForPortraitCenter()
     {
-        var t_realRatio = (float)(Screen.width) / (float)(Screen.height);
+        var t_realRatio = (float)Screen.width / Screen.height;
         // Fixes the visible width at 7.2 units without moving the camera.
         var t_currentScreenHeight = 7.2f / t_realRatio;
         Camera.main.orthographicSize = t_currentScreenHeight / 2;
