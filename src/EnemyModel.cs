@@ -288,7 +288,7 @@ public class EnemyModel : MonoBehaviour
         {
             BulletModel modelBullet = coll.gameObject.GetComponent<BulletModel>();
 
-            // hit (TEST)
+            // stop after hit
             this.mIsStop = true;
             this.mTimeStop = 0f;
 
@@ -331,7 +331,7 @@ public class EnemyModel : MonoBehaviour
                 this.mIsHit = true;
                 this.mTimeHit = 0f;
 
-                // hit (Test)
+                // stop after hit
                 this.mIsStop = true;
                 this.mTimeStop = 0f;
 
